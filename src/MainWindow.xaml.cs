@@ -22,10 +22,10 @@ namespace VetSkyInstaller
             foreach (var entry in ConfigurationManager.AppSettings["SERVICES"].Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 var parts = entry.Split(new[] { '=' }, 2);
-                var msiFile = parts[1].Trim();
+                var msiFile = parts[1];
                 services.Add(new ServiceInstallConfig
                 {
-                    ServiceName = parts[0].Trim(),
+                    ServiceName = parts[0],
                     MsiPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, msiFile),
                     LogPath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(msiFile) + ".log")
                 });
