@@ -9,7 +9,7 @@ namespace VetSkyInstaller
 {
     public class InstallManager
     {
-        public static async Task<int> InstallLicServiceAsync(string msiPath, string logPath)
+        public static async Task<int> InstallServiceAsync(string msiPath, string logPath)
         {
             var tcs = new TaskCompletionSource<int>();
             var process = new Process();

@@ -104,7 +104,7 @@ namespace VetSkyInstaller
                         : $"Wiederholung {attempt} von {RetryCount}...";
                     SetServiceStatus(services[i].ServiceName, statusLabel, Color.FromRgb(0x35, 0x4B, 0xAD));
 
-                    exitCodes[i] = await InstallManager.InstallLicServiceAsync(
+                    exitCodes[i] = await InstallManager.InstallServiceAsync(
                         services[i].MsiPath, services[i].LogPath);
 
                     // Wait before retry — extra time if another installation is in progress (1618)

@@ -23,7 +23,7 @@ namespace Installer.Tests
             var logPath = Path.Combine(dir, "Lic Service.log");
             File.WriteAllText(msiPath, "");
 
-            Assert.Equal(0, await InstallManager.InstallLicServiceAsync(msiPath, logPath));
+            Assert.Equal(0, await InstallManager.InstallServiceAsync(msiPath, logPath));
             Assert.True(File.Exists(logPath));
         }
 
@@ -33,7 +33,7 @@ namespace Installer.Tests
             var dir = NewTempDir();
             File.WriteAllText(Path.Combine(dir, "LicService.msi"), "");
 
-            var code = await InstallManager.InstallLicServiceAsync(
+            var code = await InstallManager.InstallServiceAsync(
                 Path.Combine(dir, "Lic\"Service.msi"), Path.Combine(dir, "install.log"));
 
             Assert.Equal(0, code);
@@ -44,7 +44,7 @@ namespace Installer.Tests
         {
             var dir = NewTempDir();
 
-            var code = await InstallManager.InstallLicServiceAsync(
+            var code = await InstallManager.InstallServiceAsync(
                 Path.Combine(dir, "missing.msi"), Path.Combine(dir, "install.log"));
 
             Assert.NotEqual(0, code);
