@@ -62,7 +62,7 @@ namespace VetSkyInstaller
                     Text = "Wartend",
                     FontSize = 12,
                     Foreground = new SolidColorBrush(Color.FromRgb(0xAA, 0xAA, 0xAA)),
-                    VerticalAlignment = System.Windows.VerticalAlignment.Center
+                    VerticalAlignment = VerticalAlignment.Center
                 };
 
                 var row = new Grid { Margin = new Thickness(16, 14, 16, 14) };
@@ -74,7 +74,7 @@ namespace VetSkyInstaller
                     Text = services[i].ServiceName,
                     FontSize = 13,
                     Foreground = new SolidColorBrush(Color.FromRgb(0x33, 0x33, 0x33)),
-                    VerticalAlignment = System.Windows.VerticalAlignment.Center
+                    VerticalAlignment = VerticalAlignment.Center
                 };
                 Grid.SetColumn(nameText, 0);
                 Grid.SetColumn(statusText, 1);
